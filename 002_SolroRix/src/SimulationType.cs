@@ -1,0 +1,11 @@
+namespace SolroRix
+{
+    /// <summary>
+    /// Chooses between the Waves and TimeSimulation modes.
+    /// </summary>
+    public enum SimulationType
+    {
+        Waves,
+        TimeSimulation
+    };
+}

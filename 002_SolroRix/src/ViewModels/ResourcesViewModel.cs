@@ -1,0 +1,60 @@
+using SolroRix.Helper;
+using SolroRix.Interfaces.Models;
+using SolroRix.Interfaces.ViewModels;
+using SolroRix.Interfaces.Views;
+
+
+namespace SolroRix.ViewModels
+{
+    /// <summary>
+    /// This class handles the Resources tab and reloads the view when the notification routine
+    /// reports new content for that tab.
+    /// </summary>
+    public class ResourcesViewModel
+    {
+        //handle to dashboard viewmodel
+        IDashboardViewModel _dashboardViewModel;
+        //hanlde to underlying notification routine
+        INotificationRoutine _notificationRountine;
+
+        IResourcesView _resourcesView;
+
+        /// <summary>
+        /// constructor
+        /// </summary>
+        public ResourcesViewModel()
+        {
+            _dashboardViewModel = MelretroAppContainer.ResolveInstance(typeof(IDashboardViewModel)) as IDashboardViewModel;
+            _notificationRountine = MelretroAppContainer.ResolveInstance(typeof(INotificationRoutine)) as INotificationRoutine;
+            _resourcesView = MelretroAppContainer.ResolveInstance(typeof(IResourcesView)) as IResourcesView;
+        }
+
+
+        /// <summary>
+        /// hooks up to notification routine and start pulling server resource whenever necessary
+        /// </summary>
+        private void BeginNotificationUpdateProcess()
+        {
+            if (_notificationRountine != null)
+            {
+                _notificationRountine.OnUpdateReceived += _notificationRoutine_OnUpdateReceived;
+                // The handler is attached before the check starts, so a result raised during the
+                // check is still caught.
+                _notificationRountine.CheckServerDataStatus(SolroRix.Models.DynamicServerPageKeysEnum.ResourcesPage);
+            }
+        }
+
+        private void _notificationRoutine_OnUpdateReceived(bool showNotification, bool isFirstRun, Models.MainTabs notifyTo)
+        {
+            // The handler removes itself on the first event of any kind, so each
+            // BeginNotificationUpdateProcess call handles exactly one update.
+            _notificationRountine.OnUpdateReceived -= _notificationRoutine_OnUpdateReceived;
+            if(!isFirstRun && showNotification && notifyTo == Models.MainTabs.Resources)            
+            {
+                //reload the resources tab
+                _resourcesView.ReloadPage();
+            }
+        }
+
+    }
+}
