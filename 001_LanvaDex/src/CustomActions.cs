@@ -27,10 +27,8 @@ namespace LanvaDex
 
                     if (!String.IsNullOrEmpty(addInPath))
                     {
-                        // Strips the file name from APPPATH to leave its folder; Replace removes
-                        // every occurrence, so a folder whose name contains the same text is
-                        // altered too.
-                        addInPath = addInPath.Replace(Path.GetFileName(addInPath), string.Empty);
+                        // The add-in lies in the folder of APPPATH.
+                        addInPath = Path.GetDirectoryName(addInPath);
                         ProcessStartInfo startInfo = new ProcessStartInfo()
                         {
                             Arguments = string.Format("\"{0}\" /codebase", Path.Combine(addInPath, "MelretroSSMSSQLInventoryCheckAddin.dll")),

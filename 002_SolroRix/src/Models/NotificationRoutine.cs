@@ -58,7 +58,7 @@ namespace SolroRix.Models
                 if (OnUpdateReceived != null)
                 {
                     OnUpdateReceived(result, isFirstRun, key == DynamicServerPageKeysEnum.ResourcesPage ? MainTabs.Resources
-                                                                            : key == DynamicServerPageKeysEnum.LevelUpPage ? MainTabs.LevelUp : MainTabs.More);
+                                                                            : key == DynamicServerPageKeysEnum.LevelUpPage ? MainTabs.LevelUp : MainTabs.MoreFreeTools);
                 }
             }
             catch (Exception ex)
