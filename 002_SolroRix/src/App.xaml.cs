@@ -1,18 +1,9 @@
 using System.Windows;
-
 namespace SolroRix
 {
-    /// <summary>
-    /// The program's start.
-    /// </summary>
     public partial class App : Application
     {
-        private void Application_Startup(object sender, StartupEventArgs e)
-        {
-        }
-
-        private void Application_Exit(object sender, ExitEventArgs e)
-        {
-        }
+        private void Application_Startup(object sender, StartupEventArgs e) { }
+        private void Application_Exit(object sender, ExitEventArgs e) { }
     }
 }

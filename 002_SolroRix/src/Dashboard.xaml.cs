@@ -78,11 +78,11 @@ namespace SolroRix
                 }
                 else if (e.Column.SortMemberPath.Contains("LatestVersion"))
                 {
-                    e.Column.SortMemberPath = "LatestVersionSortingIndex";
+                    e.Column.SortMemberPath = "LatestVersionMajorVersion";
                 }
                 else if (e.Column.SortMemberPath.Contains("CurrentVersion"))
                 {
-                    e.Column.SortMemberPath = "CurrentVersionSortingIndex";
+                    e.Column.SortMemberPath = "CurrentVersionMajorVersion";
                 }
             }
         }

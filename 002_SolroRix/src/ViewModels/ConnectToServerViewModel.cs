@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Net;
 using System.Windows.Input;
 using SolroRix.Helper;
@@ -163,6 +164,10 @@ namespace SolroRix.ViewModels
             // class.
             this.AuthenticationTypeSelected = this._authenticationTypes[1];
             HostNames = new ObservableCollection<string>() { _browseForMore }; 
+            // The host list loads once the settings are there, after AppOnNotifyToLaunch.
+            this.InitialText = "Loading...";
+            this._loadHostAsyncHandle = new AsyncRelayCommand(x => this.LoadHostNames(), null, this.LoadHostNameCompleted, this.OnException, null);
+            container.OnNotifyToLaunch += x => this._loadHostAsyncHandle.Execute(null);
         }
 
         #endregion
@@ -653,6 +658,8 @@ namespace SolroRix.ViewModels
             // Password must not be null here, since the extension is called on it.
             // OnConnectFailure also calls this method.
             this.HostInfo.ConnectionParameters.Password = this.Password.ConvertToSecureString();
+            // Only a remembered password is kept, and only encrypted.
+            this.HostInfo.ConnectionParameters.EncryptedString = this.IsRemember ? CryptoHelper.Encrypt(this.Password) : null;
         }
 
         /// <summary>
@@ -660,6 +667,8 @@ namespace SolroRix.ViewModels
         /// </summary>
         private void LoadHostNames()
         {
+            this._computerNames = new List<string> { _browseForMore };
+            this._computerNames.AddRange(this.HostInfo.ConnectedServers.Except(this._computerNames));
         }
 
         /// <summary>
@@ -781,8 +790,6 @@ namespace SolroRix.ViewModels
         {
             if (this._loadHostAsyncHandle != null)
             {
-                // _loadHostAsyncHandle is never assigned in this class, so this cancel only runs
-                // if it is set elsewhere.
                 this._loadHostAsyncHandle.Cancel();
             }
         }

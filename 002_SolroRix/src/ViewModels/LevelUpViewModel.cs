@@ -27,6 +27,7 @@ namespace SolroRix.ViewModels
             _dashboardViewModel = MelretroAppContainer.ResolveInstance(typeof(IDashboardViewModel)) as IDashboardViewModel;
             _notificationRoutine = MelretroAppContainer.ResolveInstance(typeof(INotificationRoutine)) as INotificationRoutine;
             _levelUpView = MelretroAppContainer.ResolveInstance(typeof(ILevelUpView)) as ILevelUpView;
+            BeginNotificationUpdateProcess();
         }
         #endregion Constructor
 
