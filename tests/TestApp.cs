@@ -34,6 +34,11 @@ namespace Tests
         public readonly MelretroAppContainer Container;
         public readonly bool IsFirstRun;
 
+        /// <summary>
+        /// The port of the web pages and the build list that the test program's App.config names.
+        /// </summary>
+        public const int PagePort = 48151;
+
         public TestApp()
         {
             Container = Bootstrapper.RegisterModels(new Logger(Path.Combine(Path.GetTempPath(), "solrorix-tests.log")), out IsFirstRun);
