@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Interop;
 using SolroRix.Helper;
 using SolroRix.Interfaces.ViewModels;
 using SolroRix.Interfaces.Views;
@@ -36,6 +37,7 @@ namespace SolroRix
         public MainWindow()
         {
             InitializeComponent();
+            SourceInitialized += MainWindow_SourceInitialized;
             melretroTitle.MouseLeftButtonDown += (sender, args) => DragMove();
             MaxHeight = SystemParameters.MaximizedPrimaryScreenHeight;
             InitSpecificData();
@@ -284,6 +286,14 @@ namespace SolroRix
                 maxRestBtn.ToolTip = "Restore";
             }
             return imagePath;
+        }
+
+        /// <summary>
+        /// Hooks WndProc to the window once it has a handle.
+        /// </summary>
+        private void MainWindow_SourceInitialized(object sender, EventArgs e)
+        {
+            HwndSource.FromHwnd(new WindowInteropHelper(this).Handle).AddHook(WndProc);
         }
 
         /// <summary>

@@ -1,0 +1,89 @@
+using SolroRix.Helper;
+using SolroRix.Interfaces.Views;
+using SolroRix.Models;
+using System.Windows;
+using System.Windows.Navigation;
+
+namespace SolroRix
+{
+    /// <summary>
+    /// Interaction logic for ResourcesView.xaml
+    /// </summary>
+    public partial class ResourcesView : System.Windows.Controls.UserControl, IResourcesView, INotifyReloadPage
+    {
+        #region Private Members
+
+        private bool _makeVisible;
+        private WebBrowserExtension _webBrowserExtension;
+        #endregion
+
+        #region Public Constructor
+
+        /// <summary>
+        /// Handlers are attached before the first LoadDynamicPage so that page's navigation events
+        /// pass through the extension. Their removal is tied to the container's OnDispose.
+        /// </summary>
+        public ResourcesView()
+        {
+            InitializeComponent();
+            _webBrowserExtension = new WebBrowserExtension();
+            resourcesWebBrowser.Navigating += WebBrowser_Navigating;
+            resourcesWebBrowser.LoadCompleted += WebBrowser_LoadCompleted;
+            resourcesWebBrowser.Navigated += WebBrowser_Navigated;            
+            _webBrowserExtension.LoadDynamicPage(resourcesWebBrowser, DynamicServerPageKeysEnum.ResourcesPage);
+            MelretroAppContainer.ResolveInstance<MelretroAppContainer>().OnDispose += Instance_OnDispose;
+        }
+
+        /// <summary>
+        /// Detaches the three browser handlers added in the constructor.
+        /// </summary>
+        private void Instance_OnDispose()
+        {
+            resourcesWebBrowser.Navigating -= WebBrowser_Navigating;
+            resourcesWebBrowser.LoadCompleted -= WebBrowser_LoadCompleted;
+            resourcesWebBrowser.Navigated -= WebBrowser_Navigated;
+        }
+
+        void WebBrowser_Navigated(object sender, NavigationEventArgs e)
+        {
+           _webBrowserExtension.WebBrowser_Navigated(resourcesWebBrowser, sender, e);
+        }
+
+        void WebBrowser_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+           _webBrowserExtension.WebBrowser_LoadCompleted(resourcesWebBrowser,sender, e);
+        }
+
+        void WebBrowser_Navigating(object sender, NavigatingCancelEventArgs e)
+        {
+            _webBrowserExtension.WebBrowser_Navigating(resourcesWebBrowser, sender, e);
+        }
+        #endregion
+
+        #region INotifyReloadPage Members
+        /// <summary>
+        /// Loads the same page key as the constructor, with the same handlers still attached.
+        /// </summary>
+        public void ReloadPage()
+        {
+            _webBrowserExtension.LoadDynamicPage(resourcesWebBrowser, DynamicServerPageKeysEnum.ResourcesPage);
+        }
+        #endregion
+
+        #region IResourcesView Members
+
+        /// <summary>
+        /// Uses Collapsed rather than Hidden, so a view that is not shown takes no layout space.
+        /// </summary>
+        public bool MakeVisible
+        {
+            get { return _makeVisible; }
+            set
+            {
+                _makeVisible = value;    
+                this.Visibility = _makeVisible ? Visibility.Visible : Visibility.Collapsed;
+            }
+        }
+        #endregion
+    }
+}
