@@ -1,17 +1,37 @@
-using SolroRix.Models;
-using System;
-using System.Security;
-using System.Threading;
+using System.Net.NetworkInformation;
 
 namespace SolroRix.Helper
 {
-    // SKELETON: to be written for real.
+    /// <summary>
+    /// Checks that a host answers an ICMP echo before it is probed.
+    /// </summary>
     public class Ping
     {
+        private readonly int _timeout;
+
+        /// <param name="timeout">How long to wait for the echo reply, in milliseconds.</param>
         public Ping(int timeout)
         {
+            _timeout = timeout;
         }
 
-        public bool CheckByIpAddr(string ip) { throw new NotImplementedException(); }
+        /// <summary>
+        /// True when the host answers the echo within the timeout.
+        /// </summary>
+        public bool CheckByIpAddr(string ip)
+        {
+            try
+            {
+                using (var ping = new System.Net.NetworkInformation.Ping())
+                {
+                    return ping.Send(ip, _timeout).Status == IPStatus.Success;
+                }
+            }
+            catch (PingException ex)
+            {
+                Utility.WriteDebug(ip, string.Format("Ping failed: {0}", ex.Message));
+                return false;
+            }
+        }
     }
 }
