@@ -10,10 +10,10 @@ namespace Tests
         [Fact]
         public void CurrentVersionSortsByProductThenBuild()
         {
-            var versions = new[] { "11.0.2100.60", "10.50.1600.1", "9.0.5000", "10.0.6000", "11.0.3000.0" };
+            var versions = new[] { "11.0.2100", "10.50.1600.1", "9.0.5000", "10.0.6000", "11.0.3000.0" };
             var sorted = versions.Select(x => new DiscoveryResult { CurrentVersion = x }).OrderBy(x => x.CurrentVersionMajorVersion).Select(x => x.CurrentVersion);
 
-            Assert.Equal(new[] { "9.0.5000", "10.0.6000", "10.50.1600.1", "11.0.2100.60", "11.0.3000.0" }, sorted);
+            Assert.Equal(new[] { "9.0.5000", "10.0.6000", "10.50.1600.1", "11.0.2100", "11.0.3000.0" }, sorted);
         }
 
         [Fact]

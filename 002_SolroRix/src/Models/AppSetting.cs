@@ -19,7 +19,7 @@ namespace SolroRix.Models
 
         public static string SettingFolder
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), MelretroConstants.SettingFolder); }
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), MelretroConstants.SettingFolder.Replace('\\', Path.DirectorySeparatorChar)); }
         }
 
         public static void Save(HostInformation hostInformation)

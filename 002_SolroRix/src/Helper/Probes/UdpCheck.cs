@@ -94,15 +94,22 @@ namespace SolroRix.Helper
         {
             using (var client = new UdpClient())
             {
+                token.ThrowIfCancellationRequested();
+                client.Client.ReceiveTimeout = _timeout;
                 client.Send(request, request.Length, new IPEndPoint(IPAddress.Parse(_ip), BrowserPort));
-                var receive = client.ReceiveAsync();
-                if (!receive.Wait(_timeout, token))
+                var from = new IPEndPoint(IPAddress.Any, 0);
+                byte[] answer;
+                try
+                {
+                    // A blocking receive, so a busy thread pool cannot make the answer come too late.
+                    answer = client.Receive(ref from);
+                }
+                catch (SocketException)
                 {
                     Utility.WriteDebug(_ip, "UDP Probe: no answer from the SQL Server Browser");
                     return null;
                 }
 
-                var answer = receive.Result.Buffer;
                 if (answer.Length < 3 || answer[0] != ServerResponse)
                 {
                     Utility.WriteDebug(_ip, "UDP Probe: the answer is not a SVR_RESP");
