@@ -11,13 +11,13 @@ namespace SolroRix.Models
     /// </summary>
     public class SQLServersSelectionModel : ISQLServersSelectionModel
     {
-        private const string HostPattern = @"[A-Za-z0-9_\-\.\(\)]+";
+        protected const string HostNamePattern = @"^[A-Za-z0-9_\-\.\(\)]+$";
 
         public string ErrorMessage { get; private set; }
 
         public List<string> GetServers(string serverNames)
         {
-            return Split(serverNames, "^" + HostPattern + @"(\\[A-Za-z0-9_\$#]+)?$", "'{0}' is not a valid SQL Server name. Specify names as SERVER or SERVER\\INSTANCE, separated by semicolons.");
+            return Split(serverNames, @"^[A-Za-z0-9_\-\.\(\)]+(\\[A-Za-z0-9_\$#]+)?$", "'{0}' is not a valid SQL Server name. Specify names as SERVER or SERVER\\INSTANCE, separated by semicolons.");
         }
 
         public void ClearError()
@@ -34,11 +34,6 @@ namespace SolroRix.Models
             var refused = list.FirstOrDefault(x => !Regex.IsMatch(x, pattern));
             ErrorMessage = refused == null ? string.Empty : string.Format(error, refused);
             return list.Where(x => Regex.IsMatch(x, pattern)).ToList();
-        }
-
-        protected static string HostNamePattern
-        {
-            get { return "^" + HostPattern + "$"; }
         }
     }
 }

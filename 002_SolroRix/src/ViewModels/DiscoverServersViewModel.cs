@@ -125,20 +125,17 @@ namespace SolroRix.ViewModels
                     next = DiscoverScanOption.OptionSelected;
                     break;
                 case DiscoverServerScanWizardEnum.SQLServerScan:
-                    var servers = SQLServersSelectionViewModel.SQLServers;
-                    if (ShowError(MelretroAppContainer.ResolveInstance<ISQLServersSelectionModel>().ErrorMessage))
-                    {
-                        MelretroAppContainer.ResolveInstance<ISQLServersSelectionModel>().ClearError();
+                    // Reading the names has the page's model check them.
+                    _ = SQLServersSelectionViewModel.SQLServers;
+                    var serversModel = MelretroAppContainer.ResolveInstance<ISQLServersSelectionModel>();
+                    if (IsRefused(serversModel.ErrorMessage, serversModel.ClearError))
                         return;
-                    }
                     break;
                 case DiscoverServerScanWizardEnum.ComputerScan:
-                    var computers = ComputerSelectionViewModel.ComputerNames;
-                    if (ShowError(MelretroAppContainer.ResolveInstance<IComputerSelectionModel>().ErrorMessage))
-                    {
-                        MelretroAppContainer.ResolveInstance<IComputerSelectionModel>().ClearError();
+                    _ = ComputerSelectionViewModel.ComputerNames;
+                    var computersModel = MelretroAppContainer.ResolveInstance<IComputerSelectionModel>();
+                    if (IsRefused(computersModel.ErrorMessage, computersModel.ClearError))
                         return;
-                    }
                     break;
             }
 
@@ -149,12 +146,16 @@ namespace SolroRix.ViewModels
             }
         }
 
-        private static bool ShowError(string errorMessage)
+        /// <summary>
+        /// Shows the error that the page's model gave while splitting the names, then clears it.
+        /// </summary>
+        private static bool IsRefused(string errorMessage, System.Action clearError)
         {
             if (string.IsNullOrEmpty(errorMessage))
                 return false;
 
             MelretroAppContainer.ResolveInstance<IMelretroMessageBox>().ShowWindow(errorMessage, MelretroMessageBoxIcon.Error, MelretroMessageBoxButtonCaption.OK);
+            clearError();
             return true;
         }
 
