@@ -107,6 +107,8 @@ namespace SolroRix
                         serversGrid.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("ServerName", System.ComponentModel.ListSortDirection.Ascending));
                         serversGrid.SelectedItem = serversGrid.Items[0];
                     }
+                    // The commands' CanExecute reads ShowScanProgress, which WPF does not watch.
+                    System.Windows.Input.CommandManager.InvalidateRequerySuggested();
                 }));
             }
             catch (Exception ex)

@@ -25,7 +25,7 @@ namespace SolroRix.Views
 
         /// <summary>
         /// Utility.GetBrowseServer registers a fresh view model before creating this window.
-        /// Closing is cancelled and the window is hidden instead; it closes for real only after the
+        /// Closing is cancelled and acts as Cancel does; the window closes for real only after the
         /// container's OnDispose.
         /// </summary>
         public BrowseServersWindow()
@@ -42,7 +42,7 @@ namespace SolroRix.Views
             if (!_appDisposed)
             {
                 e.Cancel = true;
-                HideDailog();
+                _viewModel.CancelCommand.Execute(null);
             }
         }
 
