@@ -23,7 +23,7 @@ namespace LanvaDex
                 if (File.Exists(registryPath))
                 {
                     object appPath = Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\MELRETRO\MELRETRO SQL INVENTORY CHECK", "APPPATH", string.Empty);
-                    string addInPath = appPath.ToString();
+                    string addInPath = Convert.ToString(appPath);
 
                     if (!String.IsNullOrEmpty(addInPath))
                     {
