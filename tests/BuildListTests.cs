@@ -33,6 +33,8 @@ namespace Tests
             Assert.Equal("11.0.5058.0", updates.First().Build);
             Assert.All(updates, x => Assert.Equal("SQL Server 2012", x.Product));
             Assert.Equal(updates.OrderByDescending(x => x.ProductSortingIndex), updates);
+            var fromRelease = PatchAnalyserHelper.GetAvailableUpdates("11.0.0").ToList();
+            Assert.Equal(fromRelease.OrderByDescending(x => x.ProductSortingIndex), fromRelease);
             Assert.Empty(PatchAnalyserHelper.GetAvailableUpdates("12.0.9999.0"));
         }
 

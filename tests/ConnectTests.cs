@@ -68,6 +68,26 @@ namespace Tests
         }
 
         [Fact]
+        public void DottedHostNamesCanConnectAndAddressesMustBeInRange()
+        {
+            var dialog = _app.Resolve<IConnectToServerViewModel>();
+            dialog.EnteredHostName = "db.corp.local";
+            Assert.True(dialog.ConnectCommand.CanExecute(null));
+            dialog.EnteredHostName = "127.0.0.300";
+            Assert.False(dialog.ConnectCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void CancelBringsBackTheSavedSqlUser()
+        {
+            var dialog = Connect("Secret1", false);
+            dialog.UserName = "other";
+            dialog.CancelCommand.Execute(null);
+
+            Assert.Equal("sa", dialog.UserName);
+        }
+
+        [Fact]
         public void WrongPasswordShowsTheLoginFailureAndTheDialogAgain()
         {
             Connect("wrong", false);

@@ -17,6 +17,15 @@ namespace Tests
         }
 
         [Fact]
+        public void IPSortsOctetByOctet()
+        {
+            var addresses = new[] { "10.1.0.0", "10.0.2.1", "10.0.1.9" };
+            var sorted = addresses.Select(x => new DiscoveryResult { ServerIP = x }).OrderBy(x => x.ServerIPSorting).Select(x => x.ServerIP);
+
+            Assert.Equal(new[] { "10.0.1.9", "10.0.2.1", "10.1.0.0" }, sorted);
+        }
+
+        [Fact]
         public void MessageBoxTellsWhetherThePositiveButtonClosedIt()
         {
             var app = new TestApp();

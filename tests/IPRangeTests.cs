@@ -32,6 +32,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ExitAfterAnEarlierOKIsNoOK()
+        {
+            var dialog = _app.Resolve<ISpecifyIPRangeViewModel>();
+            AddRange("127.0.0.2", "");
+            _app.AddRangeView.OnShow = () => dialog.ExitCommand.Execute(null);
+            _app.Resolve<IIPRangeViewModel>().AddIPRangeCommand.Execute(null);
+
+            Assert.False(dialog.IsValidIPAddress);
+        }
+
+        [Fact]
         public void BadCrossSubnetAndRepeatedEntriesAreRefusedWithAMessage()
         {
             var ipRange = _app.Resolve<IIPRangeViewModel>();

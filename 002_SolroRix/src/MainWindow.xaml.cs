@@ -226,9 +226,9 @@ namespace SolroRix
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // The window is treated as maximized only when both height and width reach the primary
-            // screen's limits; any smaller size sets Normal. Unlike ChangeWindowState, this sets
+            // screen's maximized size; any smaller size sets Normal. Unlike ChangeWindowState, this sets
             // the button image on the view model directly.
-            if (e.NewSize.Height >= SystemParameters.MaximizedPrimaryScreenHeight && e.NewSize.Width >= SystemParameters.FullPrimaryScreenWidth)
+            if (e.NewSize.Height >= SystemParameters.MaximizedPrimaryScreenHeight && e.NewSize.Width >= SystemParameters.MaximizedPrimaryScreenWidth)
             {
                 WindowState = WindowState.Maximized;
                 _mainWindowViewModel.MaxButtonImagePath = "../Assets/Restore-Icon-Orange.png";

@@ -44,7 +44,7 @@ namespace SolroRix.Common
 
                 SplitVersion(value, out major, out minor, out build, out revision);
 
-                ProductSortingIndex = major * 100000 + (minor + 10000) + (build / 100) + revision;
+                ProductSortingIndex = ((major * 100L + minor) * 100000 + build) * 100000 + revision;
             }
         }
 

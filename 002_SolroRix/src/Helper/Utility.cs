@@ -204,7 +204,7 @@ namespace SolroRix.Helper
 
         public static string GetIP4AddressString(string host)
         {
-            return GetIP4Address(host).ToString();
+            return Convert.ToString(GetIP4Address(host));
         }
 
         public static IPAddress GetIP4Address()
@@ -500,14 +500,16 @@ namespace SolroRix.Helper
                 }
 
                 validProperties.Add(property);
+            }
 
+            foreach (string validPropertyName in requiredPropertiesOrder)
+            {
                 if (copyToClipBoardBuilder.Length > 0)
                 {
                     copyToClipBoardBuilder.Append("\t");
                 }
 
-                RenameHeaders(copyToClipBoardBuilder, property.Name);
-                
+                RenameHeaders(copyToClipBoardBuilder, validPropertyName);
             }
             copyToClipBoardBuilder.Append("\r\n");
 

@@ -64,7 +64,10 @@ namespace SolroRix.Helper
                 }
             }
             var disableWebPageScrollJs = @"document.documentElement.style.overflow ='hidden'";
-            webBrowser.InvokeScript("execScript", new Object[] { disableWebPageScrollJs, @"JavaScript" });
+            if (webBrowser.Document != null)
+            {
+                webBrowser.InvokeScript("execScript", new Object[] { disableWebPageScrollJs, @"JavaScript" });
+            }
         }
 
         public void WebBrowser_Navigating(WebBrowser webBrowser,object sender, NavigatingCancelEventArgs e)
@@ -72,15 +75,28 @@ namespace SolroRix.Helper
             if (!e.Uri.ToString().Trim().ToLower().Contains(_url.Trim().ToLower()))
             {
                 e.Cancel = true;
+                // Only web links are handed to the shell; other schemes, files and programs are not started.
+                if (e.Uri.Scheme != Uri.UriSchemeHttp && e.Uri.Scheme != Uri.UriSchemeHttps)
+                {
+                    return;
+                }
                 var reader = new ProcessStartInfo { FileName = e.Uri.ToString() };
                 try
                 {
                     var p = Process.Start(reader);
-                    _processes.Add(p);
+                    // The shell may hand the link to a running browser and return no process.
+                    if (p != null)
+                    {
+                        _processes.Add(p);
+                    }
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    if (_log == null)
+                    {
+                        _log = MelretroAppContainer.ResolveInstance(typeof(Logger)) as Logger;
+                    }
+                    _log.Error(string.Format("Failed to open {0}. {1}", e.Uri, ex.Message), ex.StackTrace);
                 }
             }
         }
@@ -203,8 +219,11 @@ namespace SolroRix.Helper
         {
             foreach (var process in _processes)
             {
+                if (!process.HasExited)
+                {
+                    process.Kill();
+                }
                 process.Dispose();
-                process.Kill();
             }
         }
         #endregion

@@ -33,7 +33,7 @@ namespace SolroRix.Models
                 {
                     int majorVersion, minVersion, build, revision;
                     Common.PatchFileVersion.SplitVersion(value, out majorVersion, out minVersion, out build, out revision);
-                    ServerIPSorting = (majorVersion * 9999) + minVersion + build + revision;
+                    ServerIPSorting = ((majorVersion * 256L + minVersion) * 256 + build) * 256 + revision;
                 }
                 else
                 {
@@ -60,7 +60,7 @@ namespace SolroRix.Models
                 {
                     int majorVersion, minVersion, build, revision;
                     Common.PatchFileVersion.SplitVersion(value, out majorVersion, out minVersion, out build, out revision);
-                    CurrentVersionMajorVersion = (majorVersion * 100000) + ((minVersion+10000) + (build/100)) + revision;
+                    CurrentVersionMajorVersion = ((majorVersion * 100L + minVersion) * 100000 + build) * 100000 + revision;
                 }
                 else
                 {

@@ -166,7 +166,7 @@ namespace SolroRix.Models
                     }
                     else
                     {
-                        new ApplicationException("Unable to parse date from the web page.");
+                        throw new ApplicationException("Unable to parse date from the web page.");
                     }
                 }
                 
@@ -174,6 +174,7 @@ namespace SolroRix.Models
             catch(Exception ex)
             {
                _log.Error(ex.Message, ex.StackTrace);
+               throw;
             }
             return date;
         }

@@ -531,10 +531,10 @@ namespace SolroRix.ViewModels
         {
             bool isValidIp = false;
            
-            // Names without a dot are always accepted. Anything with a dot is treated as IPv4 and
-            // must be four numeric parts of at most 255, so a dotted DNS name such as
-            // "db.corp.local" is rejected.
-            if(enteredHostName.Contains("."))
+            // Names without a dot are always accepted, and so are dotted DNS names such as
+            // "db.corp.local". A dotted host of digits only is treated as IPv4 and must be four
+            // numeric parts of at most 255.
+            if(enteredHostName.Contains(".") && enteredHostName.Split('\\')[0].All(x => char.IsDigit(x) || x == '.'))
             {
                 string []instance= enteredHostName.Split('\\');
                 // Empty parts are dropped, so "10..0.0.5" still counts as four parts.
@@ -582,8 +582,8 @@ namespace SolroRix.ViewModels
 
             this._connectToServerHandler.HideWindow();
             // Cancel restores the settings from the last save or launch so unsaved edits are lost.
-            // The password is not restored, and the auth type is set last so its setter sees the
-            // restored user.
+            // The password is not restored, and the auth type is set last, with the restored user
+            // as the one its setter brings back for SQL Server authentication.
             if (this.HostInfo != null)
             {
                 this.IsAutoConnect = this.HostInfo.IsAutoConnected;
@@ -591,6 +591,7 @@ namespace SolroRix.ViewModels
                 this.UserName = this.HostInfo.ConnectionParameters.UserName;
                 this.IsRemember = this.HostInfo.ConnectionParameters.RememberMe;
                 this.EnteredHostName = this.HostInfo.ConnectionParameters.ServerName;
+                this._previousUser = this.UserName;
                 this.AuthenticationTypeSelected = this.HostInfo.ConnectionParameters.AuthType == AuthenticationType.SQLServer ? AuthenticationTypes[1]:AuthenticationTypes[0];
             }
             else

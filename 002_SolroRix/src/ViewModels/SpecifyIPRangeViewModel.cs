@@ -195,8 +195,10 @@ namespace SolroRix.ViewModels
 
         private void ExitWindow()
         {
-            // Both addresses are cleared on exit so the dialog opens empty the next time.
+            // Both addresses are cleared on exit so the dialog opens empty the next time, and the
+            // caller does not take the exit for an earlier OK.
             StartAddress = EndAddress = string.Empty;
+            IsValidIPAddress = false;
             MelretroAppContainer.ResolveInstance<IAddRangeView>().HideWindow();
         }
 
