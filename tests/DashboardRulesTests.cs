@@ -11,7 +11,7 @@ namespace Tests
         public void CurrentVersionSortsByProductThenBuild()
         {
             var versions = new[] { "11.0.2100", "10.50.1600.1", "9.0.5000", "10.0.6000", "11.0.3000.0" };
-            var sorted = versions.Select(x => new DiscoveryResult { CurrentVersion = x }).OrderBy(x => x.CurrentVersionMajorVersion).Select(x => x.CurrentVersion);
+            var sorted = versions.Select(x => new DiscoveryResult { CurrentVersion = x }).OrderBy(x => x.CurrentVersionSortingIndex).Select(x => x.CurrentVersion);
 
             Assert.Equal(new[] { "9.0.5000", "10.0.6000", "10.50.1600.1", "11.0.2100", "11.0.3000.0" }, sorted);
         }

@@ -78,11 +78,11 @@ namespace SolroRix
                 }
                 else if (e.Column.SortMemberPath.Contains("LatestVersion"))
                 {
-                    e.Column.SortMemberPath = "LatestVersionMajorVersion";
+                    e.Column.SortMemberPath = "LatestVersionSortingIndex";
                 }
                 else if (e.Column.SortMemberPath.Contains("CurrentVersion"))
                 {
-                    e.Column.SortMemberPath = "CurrentVersionMajorVersion";
+                    e.Column.SortMemberPath = "CurrentVersionSortingIndex";
                 }
             }
         }

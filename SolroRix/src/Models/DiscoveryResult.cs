@@ -29,11 +29,11 @@ namespace SolroRix.Models
             {
                 _serverIP = value;
                 NotifyPropertyChanged("ServerIP");
-                if (!string.IsNullOrEmpty(value) && value != "N/A" && value != "Connect to get Version")
+                if (!string.IsNullOrEmpty(value) && value != MelretroConstants.NA && value != MelretroConstants.ConnectToGetVersion)
                 {
-                    int majorVersion, minVersion, build, revision;
-                    Common.PatchFileVersion.SplitVersion(value, out majorVersion, out minVersion, out build, out revision);
-                    ServerIPSorting = ((majorVersion * 256L + minVersion) * 256 + build) * 256 + revision;
+                    int first, second, third, fourth;
+                    PatchFileVersion.SplitVersion(value, out first, out second, out third, out fourth);
+                    ServerIPSorting = ((first * 256L + second) * 256 + third) * 256 + fourth;
                 }
                 else
                 {
@@ -56,21 +56,19 @@ namespace SolroRix.Models
             {
                 _currentVersion = value;
                 NotifyPropertyChanged("CurrentVersion");
-                if(!string.IsNullOrEmpty(value) && value != "N/A" && value != "Connect to get Version")
+                if(!string.IsNullOrEmpty(value) && value != MelretroConstants.NA && value != MelretroConstants.ConnectToGetVersion)
                 {
-                    int majorVersion, minVersion, build, revision;
-                    Common.PatchFileVersion.SplitVersion(value, out majorVersion, out minVersion, out build, out revision);
-                    CurrentVersionMajorVersion = ((majorVersion * 100L + minVersion) * 100000 + build) * 100000 + revision;
+                    int majorVersion, minorVersion, build, revision;
+                    PatchFileVersion.SplitVersion(value, out majorVersion, out minorVersion, out build, out revision);
+                    CurrentVersionSortingIndex = ((majorVersion * 100L + minorVersion) * 100000 + build) * 100000 + revision;
                 }
                 else
                 {
-                    CurrentVersionMajorVersion = 0;
+                    CurrentVersionSortingIndex = 0;
                 }
             }
         }
 
-        public long CurrentVersionMajorVersion { get; set; }
-       
         public long ServerIPSorting { get; set; }
 
         public string LatestVersion
@@ -80,15 +78,15 @@ namespace SolroRix.Models
             {
                 _latestVersion = value;
                 NotifyPropertyChanged("LatestVersion");
-                if (!string.IsNullOrEmpty(value) && value != "N/A")
+                if (!string.IsNullOrEmpty(value) && value != MelretroConstants.NA)
                 {
-                    int majorVersion, minVersion, build;
-                    Common.PatchFileVersion.SplitVersion(value, out majorVersion, out minVersion, out build);
-                    LatestVersionMajorVersion = majorVersion;                    
+                    int majorVersion, minorVersion, build;
+                    PatchFileVersion.SplitVersion(value, out majorVersion, out minorVersion, out build);
+                    LatestVersionSortingIndex = majorVersion;
                 }
                 else
                 {
-                    LatestVersionMajorVersion = 0;
+                    LatestVersionSortingIndex = 0;
                 }
             }
         }
@@ -113,8 +111,7 @@ namespace SolroRix.Models
 
         public string Key { get; set; }
         public int LatestVersionSortingIndex { get; set; }
-        public int CurrentVersionSortingIndex { get; set; }
-        public int LatestVersionMajorVersion { get; set; }
+        public long CurrentVersionSortingIndex { get; set; }
         public ObservableCollection<PatchFileVersion> Updates
         {
             get { return _updates; }
