@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
+using SolroRix.Common;
 using SolroRix.Interfaces.Models;
 using TracerX;
 
@@ -29,16 +30,16 @@ namespace SolroRix.Models
         {
             lock (_syncLock)
             {
-                var temp = result.ServerName;
-                if (temp.Contains("\\"))
-                    temp = temp.Split('\\')[1];
-                else if (temp.ToLower() == result.Computer.ToLower())
-                    temp = string.Empty;
-                var key = string.IsNullOrEmpty(result.Key) ? string.Format("{0}{1}", result.ServerIP, temp) : result.Key;
-                var tempResult = _results.FirstOrDefault(x => x.Key == key);
-                if (tempResult != null)
+                var instanceName = result.ServerName;
+                if (instanceName.Contains("\\"))
+                    instanceName = instanceName.Split('\\')[1];
+                else if (instanceName.ToLower() == result.Computer.ToLower())
+                    instanceName = string.Empty;
+                var key = string.IsNullOrEmpty(result.Key) ? string.Format("{0}{1}", result.ServerIP, instanceName) : result.Key;
+                var existingResult = _results.FirstOrDefault(x => x.Key == key);
+                if (existingResult != null)
                 {
-                    UpdateRecord(result, tempResult);
+                    UpdateRecord(result, existingResult);
                     return;
                 }
                 else
@@ -62,68 +63,68 @@ namespace SolroRix.Models
             _results.Add(result);
         }
 
-        private static void UpdateRecord(DiscoveryResult result, DiscoveryResult tempResult)
+        private static void UpdateRecord(DiscoveryResult result, DiscoveryResult existingResult)
         {
             
-            if (string.IsNullOrEmpty(tempResult.ServerIP))
+            if (string.IsNullOrEmpty(existingResult.ServerIP))
             {
-                tempResult.ServerIP = result.ServerIP;
+                existingResult.ServerIP = result.ServerIP;
             }
 
-            if (string.IsNullOrEmpty(tempResult.Port))
+            if (string.IsNullOrEmpty(existingResult.Port))
             {
-                tempResult.Port = result.Port;
+                existingResult.Port = result.Port;
             }
 
-            if (string.IsNullOrEmpty(tempResult.ServerName))
+            if (string.IsNullOrEmpty(existingResult.ServerName))
             {
-                tempResult.ServerName = result.ServerName.ToUpper();
+                existingResult.ServerName = result.ServerName.ToUpper();
             }
 
-            if (string.IsNullOrEmpty(tempResult.CurrentVersion))
+            if (string.IsNullOrEmpty(existingResult.CurrentVersion))
             {
-                tempResult.CurrentVersion = result.CurrentVersion;
+                existingResult.CurrentVersion = result.CurrentVersion;
             }
             else
             {
-                if (result.CurrentVersion != "Connect to get Version")
-                    tempResult.CurrentVersion = result.CurrentVersion;
+                if (result.CurrentVersion != MelretroConstants.ConnectToGetVersion)
+                    existingResult.CurrentVersion = result.CurrentVersion;
             }
 
-            if (string.IsNullOrEmpty(tempResult.LatestVersion))
+            if (string.IsNullOrEmpty(existingResult.LatestVersion))
             {
-                tempResult.LatestVersion = result.LatestVersion;
+                existingResult.LatestVersion = result.LatestVersion;
             }
             else
             {
-                if(result.LatestVersion != "N/A")
-                tempResult.LatestVersion = result.LatestVersion;
+                if(result.LatestVersion != MelretroConstants.NA)
+                existingResult.LatestVersion = result.LatestVersion;
             }
                 
 
-            if (string.IsNullOrEmpty(tempResult.Computer))
+            if (string.IsNullOrEmpty(existingResult.Computer))
             {
-                tempResult.Computer = result.Computer;
+                existingResult.Computer = result.Computer;
             }
 
-            if (string.IsNullOrEmpty(tempResult.IsClustered))
+            if (string.IsNullOrEmpty(existingResult.IsClustered))
             {
-                tempResult.IsClustered = result.IsClustered;
+                existingResult.IsClustered = result.IsClustered;
             }
 
-            if ((tempResult.Updates == null && result.Updates != null) || (result.Updates != null && tempResult.Updates.Count != result.Updates.Count))
+            if ((existingResult.Updates == null && result.Updates != null) || (result.Updates != null && existingResult.Updates.Count != result.Updates.Count))
             {
-                tempResult.Updates = new ObservableCollection<Common.PatchFileVersion>(result.Updates);
+                existingResult.Updates = new ObservableCollection<PatchFileVersion>(result.Updates);
             }
            
-            if (string.IsNullOrEmpty(tempResult.ProbeType))
+            if (string.IsNullOrEmpty(existingResult.ProbeType))
             {
-                tempResult.ProbeType = result.ProbeType;
+                existingResult.ProbeType = result.ProbeType;
             }
             else
             {
-                if (!tempResult.ProbeType.Contains(result.ProbeType))
-                    tempResult.ProbeType = string.Format("{0} {1}", tempResult.ProbeType, result.ProbeType);
+                if (!existingResult.ProbeType.Contains(result.ProbeType))
+                    existingResult.ProbeType = string.Format("{0} {1}", existingResult.ProbeType, result.ProbeType);
             }
         }
     }
