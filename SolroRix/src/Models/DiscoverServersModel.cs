@@ -22,14 +22,13 @@ namespace SolroRix.Models
         }
 
         #region IDiscoverServersModel implementation
-        public void ExecuteScan(List<DetectionMethod> detectionMethod, long serverName, CancellationTokenSource tokenSource)
+        public void ExecuteScan(List<DetectionMethod> detectionMethod, long ipAddress, CancellationTokenSource tokenSource)
         {
             using (Utility.TracerXLogger.DebugCall())
             {
-                var obj = new Ping(750);
-                var ip = Utility.LongToIP(serverName);
-                var result = obj.CheckByIpAddr(ip);
-                if (result == false)
+                var ping = new Ping(750);
+                var ip = Utility.LongToIP(ipAddress);
+                if (!ping.CheckByIpAddr(ip))
                 {
                     Utility.WriteDebug(ip, string.Format("ScanIP: Skipping IP as ping test failed for {0}", ip));
                     return;
@@ -41,19 +40,19 @@ namespace SolroRix.Models
                         switch (tech)
                         {
                             case DetectionMethod.UDP:
-                                RunUDPTask(serverName, tokenSource);
+                                RunUDPTask(ipAddress, tokenSource);
                                 break;
                             case DetectionMethod.TCP:
-                                RunTCPTask(serverName, tokenSource);
+                                RunTCPTask(ipAddress, tokenSource);
                                 break;
                             case DetectionMethod.WMI:
-                                RunWMITask(serverName, tokenSource);
+                                RunWMITask(ipAddress, tokenSource);
                                 break;
                             case DetectionMethod.SCM:
-                                RunSCMTask(serverName, tokenSource);
+                                RunSCMTask(ipAddress, tokenSource);
                                 break;
                             case DetectionMethod.REG:
-                                RunREGTask(serverName, tokenSource);
+                                RunREGTask(ipAddress, tokenSource);
                                 break;
                         }
                     }
@@ -76,12 +75,12 @@ namespace SolroRix.Models
             }
         }
 
-        public void ExecuteScan(List<DetectionMethod> detectionMethod, long serverName, CancellationTokenSource tokenSource, string userName, SecureString password, string instanceName, DiscoveryResult result)
+        public void ExecuteScan(List<DetectionMethod> detectionMethod, long ipAddress, CancellationTokenSource tokenSource, string userName, SecureString password, string instanceName, DiscoveryResult result)
         {
             try
             {
                 this.SetCredentials(userName, password, instanceName, result);
-                this.ExecuteScan(detectionMethod, serverName, tokenSource);
+                this.ExecuteScan(detectionMethod, ipAddress, tokenSource);
             }
             catch (Exception ex)
             {
@@ -129,14 +128,14 @@ namespace SolroRix.Models
                     try
                     {
                         Utility.WriteDebug("BRO Probe - Enter");
-                        var obj = new BrowserCheck(_userName, _password, _instanceName);
+                        var probe = new BrowserCheck(_userName, _password, _instanceName);
                         if (!string.IsNullOrEmpty(_userName))
                         {
-                            obj.ScanForVersion(_discoveryResult);
+                            probe.ScanForVersion(_discoveryResult);
                         }
                         else
                         {
-                            obj.Scan(tokenSource);
+                            probe.Scan(tokenSource);
                         }
                         Utility.WriteDebug("BRO Probe - Leave");
                     }
@@ -157,14 +156,14 @@ namespace SolroRix.Models
                     try
                     {
                         Utility.WriteDebug("BRO Probe - Enter");
-                        var obj = new ActiveDirectoryCheck(_userName, _password, _instanceName);
+                        var probe = new ActiveDirectoryCheck(_userName, _password, _instanceName);
                         if (!string.IsNullOrEmpty(_userName))
                         {
-                            obj.ScanForVersion(_discoveryResult);
+                            probe.ScanForVersion(_discoveryResult);
                         }
                         else
                         {
-                            obj.Scan(tokenSource);
+                            probe.Scan(tokenSource);
                         }
                         Utility.WriteDebug("BRO Probe - Leave");
                     }
@@ -176,13 +175,13 @@ namespace SolroRix.Models
             }
         }
 
-        private void RunUDPTask(long serverName, CancellationTokenSource tokenSource)
+        private void RunUDPTask(long ipAddress, CancellationTokenSource tokenSource)
         {
             using (Utility.TracerXLogger.DebugCall())
             {
                 _tasks.Add(Task.Factory.StartNew(() =>
                 {
-                    var ip = Utility.LongToIP(serverName);
+                    var ip = Utility.LongToIP(ipAddress);
                     try
                     {
                         Utility.WriteDebug(ip, "UDP Probe - Enter");
@@ -206,13 +205,13 @@ namespace SolroRix.Models
             }
         }
 
-        private void RunTCPTask(long serverName, CancellationTokenSource tokenSource)
+        private void RunTCPTask(long ipAddress, CancellationTokenSource tokenSource)
         {
             using (Utility.TracerXLogger.DebugCall())
             {
                 _tasks.Add(Task.Factory.StartNew(() =>
                 {
-                    var ip = Utility.LongToIP(serverName);
+                    var ip = Utility.LongToIP(ipAddress);
                     try
                     {
                         Utility.WriteDebug(ip, "TCP Probe - Enter");
@@ -224,8 +223,8 @@ namespace SolroRix.Models
                         else
                         {
                             scan.Scan();
-                            var df = new TcpCheck(ip, 2433, 0, _userName, _password, _instanceName);
-                            df.Scan();
+                            var alternatePortScan = new TcpCheck(ip, 2433, 0, _userName, _password, _instanceName);
+                            alternatePortScan.Scan();
                         }
                         Utility.WriteDebug(ip, "TCP Probe - Leave");
                     }
@@ -237,24 +236,24 @@ namespace SolroRix.Models
             }
         }
 
-        private void RunWMITask(long serverName, CancellationTokenSource tokenSource)
+        private void RunWMITask(long ipAddress, CancellationTokenSource tokenSource)
         {
             using (Utility.TracerXLogger.DebugCall())
             {
                 _tasks.Add(Task.Factory.StartNew(() =>
                 {
-                    var ip = Utility.LongToIP(serverName);
+                    var ip = Utility.LongToIP(ipAddress);
                     try
                     {
                         Utility.WriteDebug(ip, "WMI Probe - Enter");
-                        var obj = new WMICheck(ip, _userName, _password, _instanceName);
+                        var probe = new WMICheck(ip, _userName, _password, _instanceName);
                         if (!string.IsNullOrEmpty(_userName))
                         {
-                            obj.Scan(_discoveryResult);
+                            probe.Scan(_discoveryResult);
                         }
                         else
                         {
-                            obj.Scan(tokenSource);
+                            probe.Scan(tokenSource);
                         }
                         Utility.WriteDebug(ip, "WMI Probe - Leave");
                     }
@@ -266,24 +265,24 @@ namespace SolroRix.Models
             }
         }
 
-        private void RunSCMTask(long serverName, CancellationTokenSource tokenSource)
+        private void RunSCMTask(long ipAddress, CancellationTokenSource tokenSource)
         {
             using (Utility.TracerXLogger.DebugCall())
             {
                 _tasks.Add(Task.Factory.StartNew(() =>
                 {
-                    var ip = Utility.LongToIP(serverName);
+                    var ip = Utility.LongToIP(ipAddress);
                     try
                     {
                         Utility.WriteDebug(ip, "SCM Probe - Enter");
-                        var obj = new SCMCheck(ip, _userName, _password, _instanceName);
+                        var probe = new SCMCheck(ip, _userName, _password, _instanceName);
                         if (!string.IsNullOrEmpty(_userName))
                         {
-                            obj.Scan(_discoveryResult);
+                            probe.Scan(_discoveryResult);
                         }
                         else
                         {
-                            obj.Scan(tokenSource);
+                            probe.Scan(tokenSource);
                         }
                         Utility.WriteDebug(ip, "SCM Probe - Leave");
                     }
@@ -295,24 +294,24 @@ namespace SolroRix.Models
             }
         }
 
-        private void RunREGTask(long serverName, CancellationTokenSource tokenSource)
+        private void RunREGTask(long ipAddress, CancellationTokenSource tokenSource)
         {
             using (Utility.TracerXLogger.DebugCall())
             {
                 _tasks.Add(Task.Factory.StartNew(() =>
                 {
-                    var ip = Utility.LongToIP(serverName);
+                    var ip = Utility.LongToIP(ipAddress);
                     try
                     {
                         Utility.WriteDebug(ip, "REG Probe - Enter");
-                        var obj = new RegistryCheck(ip, _userName, _password, _instanceName);
+                        var probe = new RegistryCheck(ip, _userName, _password, _instanceName);
                         if (!string.IsNullOrEmpty(_userName))
                         {
-                            obj.Scan(_discoveryResult);
+                            probe.Scan(_discoveryResult);
                         }
                         else
                         {
-                            obj.Scan();
+                            probe.Scan();
                         }
                         Utility.WriteDebug(ip, "REG Probe - Leave");
                     }

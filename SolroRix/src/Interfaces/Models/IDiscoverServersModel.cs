@@ -17,7 +17,7 @@ namespace SolroRix.Interfaces.Models
         /// 
         /// Ensure to Fire events to update progress bar and set on complete property when the opertion is completed.
         /// </summary>
-        void ExecuteScan(List<DetectionMethod> detectionMethod, long serverName, CancellationTokenSource tokenSource);
+        void ExecuteScan(List<DetectionMethod> detectionMethod, long ipAddress, CancellationTokenSource tokenSource);
 
         /// <summary>
         /// Execute search operation. 
@@ -30,13 +30,13 @@ namespace SolroRix.Interfaces.Models
         /// Executes the scan for the selected server, instance and user name and password.
         /// </summary>
         /// <param name="detectionMethod">The detection method.</param>
-        /// <param name="serverName">Name of the server.</param>
+        /// <param name="ipAddress">The server's IPv4 address as a number (Utility.IPToLong).</param>
         /// <param name="tokenSource">The token source.</param>
         /// <param name="userName">Name of the user.</param>
         /// <param name="password">The password.</param>
         /// <param name="instanceName">Name of the instance.</param>
         /// <param name="result">The result.</param>
-        void ExecuteScan(List<DetectionMethod> detectionMethod, long serverName, CancellationTokenSource tokenSource, string userName, SecureString password, string instanceName, DiscoveryResult result);
+        void ExecuteScan(List<DetectionMethod> detectionMethod, long ipAddress, CancellationTokenSource tokenSource, string userName, SecureString password, string instanceName, DiscoveryResult result);
 
         /// <summary>
         /// Executes the scan.
