@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Net;
 using SolroRix.Models;
 using System.Windows.Threading;
-using SolroRix.Helper;
 
 namespace SolroRix.Helper
 {
@@ -39,10 +38,10 @@ namespace SolroRix.Helper
         {
             SetSilent(webBrowser, true);
 
-            if (webBrowser.Document != null && (mshtml.HTMLDocument)webBrowser.Document != null)
+            if (webBrowser.Document != null)
             {
-                var x =((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim();
-                if (x == "Navigation Canceled" || x == "Page Not Found" || x == "This page can’t be displayed" || x == "This program cannot display the webpage")
+                var title = ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim();
+                if (title == "Navigation Canceled" || title == "Page Not Found" || title == "This page can’t be displayed" || title == "This program cannot display the webpage")
                 {
                     LoadStaticHtmlPage(webBrowser);
                 }
@@ -55,10 +54,10 @@ namespace SolroRix.Helper
             {
                 LoadStaticHtmlPage(webBrowser);
             }
-            else if (webBrowser.Document != null && (mshtml.HTMLDocument)webBrowser.Document != null)
+            else
             {
-                var x = ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim();
-                if (x == "Navigation Canceled" || x == "Page Not Found" || x == "This page can’t be displayed" || x == "This program cannot display the webpage")
+                var title = ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim();
+                if (title == "Navigation Canceled" || title == "Page Not Found" || title == "This page can’t be displayed" || title == "This program cannot display the webpage")
                 {
                     LoadStaticHtmlPage(webBrowser);
                 }
@@ -80,14 +79,14 @@ namespace SolroRix.Helper
                 {
                     return;
                 }
-                var reader = new ProcessStartInfo { FileName = e.Uri.ToString() };
+                var startInfo = new ProcessStartInfo { FileName = e.Uri.ToString() };
                 try
                 {
-                    var p = Process.Start(reader);
+                    var process = Process.Start(startInfo);
                     // The shell may hand the link to a running browser and return no process.
-                    if (p != null)
+                    if (process != null)
                     {
-                        _processes.Add(p);
+                        _processes.Add(process);
                     }
                 }
                 catch (Exception ex)
@@ -112,7 +111,7 @@ namespace SolroRix.Helper
                 {
                     if (response != null && response.StatusCode == HttpStatusCode.OK && response.ResponseUri != null && !response.ResponseUri.AbsolutePath.Contains("404"))
                     {
-                        UseDispatcherIfNeccessary(webBrowser, () => { webBrowser.Navigate(new Uri(_url)); });
+                        UseDispatcherIfNecessary(webBrowser, () => { webBrowser.Navigate(new Uri(_url)); });
                     }
                     else
                     {
@@ -139,7 +138,7 @@ namespace SolroRix.Helper
         /// </summary>
         /// <param name="webBrowser"></param>
         /// <param name="actionToBeExecuted"></param>
-        private void UseDispatcherIfNeccessary(WebBrowser webBrowser,Action actionToBeExecuted)
+        private void UseDispatcherIfNecessary(WebBrowser webBrowser,Action actionToBeExecuted)
         {
             if (webBrowser.Dispatcher.CheckAccess())
             {
@@ -159,7 +158,7 @@ namespace SolroRix.Helper
                 if (System.IO.File.Exists(path))
                 {
                     _url = path.Replace(@"\", @"/");
-                    UseDispatcherIfNeccessary(webBrowser, () => { webBrowser.Navigate(new Uri(_url)); });
+                    UseDispatcherIfNecessary(webBrowser, () => { webBrowser.Navigate(new Uri(_url)); });
                 }
             }
             catch (Exception ex)
@@ -174,18 +173,18 @@ namespace SolroRix.Helper
 
         private string GetURL()
         {
-            var imageStartupPath = AppDomain.CurrentDomain.BaseDirectory;
+            var startupPath = AppDomain.CurrentDomain.BaseDirectory;
             var url = string.Empty;
             switch (_dynamicServerPageKeysEnum)
             {
                 case DynamicServerPageKeysEnum.LevelUpPage:
-                    url = string.Format("{0}StaticHTML\\InventoryCheck-levelup.htm", imageStartupPath);
+                    url = string.Format("{0}StaticHTML\\InventoryCheck-levelup.htm", startupPath);
                     break;
                 case DynamicServerPageKeysEnum.ResourcesPage:
-                    url = string.Format("{0}StaticHTML\\InventoryCheck-resources.htm", imageStartupPath);
+                    url = string.Format("{0}StaticHTML\\InventoryCheck-resources.htm", startupPath);
                     break;
                 case DynamicServerPageKeysEnum.MoreFreeToolsPage:
-                    url = string.Format("{0}StaticHTML\\InventoryCheck-morefreetools.htm", imageStartupPath);
+                    url = string.Format("{0}StaticHTML\\InventoryCheck-morefreetools.htm", startupPath);
                     break;
             }            
             return url;
