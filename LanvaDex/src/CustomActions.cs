@@ -16,11 +16,11 @@ namespace LanvaDex
             // failure never stops the install.
             try
             {
-                string registryPath = GetRegasmPathFromRegistry();
-                registryPath = Path.Combine(registryPath, @"regasm.exe");
+                string regasmPath = GetRegasmPathFromRegistry();
+                regasmPath = Path.Combine(regasmPath, @"regasm.exe");
 
                 // If regasm is not found, nothing is registered, yet success is still logged.
-                if (File.Exists(registryPath))
+                if (File.Exists(regasmPath))
                 {
                     object appPath = Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\MELRETRO\MELRETRO SQL INVENTORY CHECK", "APPPATH", string.Empty);
                     string addInPath = Convert.ToString(appPath);
@@ -32,7 +32,7 @@ namespace LanvaDex
                         ProcessStartInfo startInfo = new ProcessStartInfo()
                         {
                             Arguments = string.Format("\"{0}\" /codebase", Path.Combine(addInPath, "MelretroSSMSSQLInventoryCheckAddin.dll")),
-                            FileName = registryPath,
+                            FileName = regasmPath,
                             CreateNoWindow = true,
                             UseShellExecute = false,
                             RedirectStandardOutput = true
