@@ -116,15 +116,11 @@ namespace SolroRix.ViewModels
                 _selectedProbes.Clear();
             }
 
-            // This chain of assignments sets all five probes to true. Each assignment passes the
-            // value on to the next one.
-            bool isSqlSelected = false;
-            bool isTcpSelected = false;
-            bool isRegistryselected = false;
-            IsWindowsRegistryProbeSelected = isRegistryselected = IsWMIProbeSelected = true;
-            IsTCPProbeSelected = isTcpSelected = isRegistryselected;
-            IsSQLProbeSelected = isSqlSelected = isTcpSelected;
-            IsServiceControlManagerProbeSelected = isSqlSelected;
+            // All five probes start selected.
+            IsWindowsRegistryProbeSelected = IsWMIProbeSelected = true;
+            IsTCPProbeSelected = true;
+            IsSQLProbeSelected = true;
+            IsServiceControlManagerProbeSelected = true;
         }
 
         private void GetProbeSelection()
