@@ -182,7 +182,7 @@ namespace SolroRix
         /// </summary>
         private void NotifyToOffNotificationSymbol(MainTabs maintab)
         {
-            var status = MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation;
+            var hostInformation = MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation;
             switch (maintab)
             {
                 case MainTabs.Dashboard:
@@ -191,21 +191,21 @@ namespace SolroRix
                     if (_mainWindowViewModel.LevelUpNotification)
                     {
                         _mainWindowViewModel.LevelUpNotification = false;
-                        status.IsLevelUpClicked = true;
+                        hostInformation.IsLevelUpClicked = true;
                     }
                     break;
                 case MainTabs.MoreFreeTools:
                     if (_mainWindowViewModel.MoreFreeToolsNotification)
                     {
                         _mainWindowViewModel.MoreFreeToolsNotification = false;
-                        status.IsMoreFreeToolsClicked = true;
+                        hostInformation.IsMoreFreeToolsClicked = true;
                     }
                     break;
                 case MainTabs.Resources:
                     if (_mainWindowViewModel.ResourcesNotification)
                     {
                         _mainWindowViewModel.ResourcesNotification = false;
-                        status.IsResourceesClicked = true;
+                        hostInformation.IsResourceesClicked = true;
                     }
                     break;
                 default:

@@ -25,8 +25,7 @@ namespace SolroRix.Views
         public AddIPRange()
         {
             InitializeComponent();
-            var dataContext = MelretroAppContainer.ResolveInstance<ISpecifyIPRangeViewModel>();
-            DataContext = dataContext;
+            DataContext = MelretroAppContainer.ResolveInstance<ISpecifyIPRangeViewModel>();
             MelretroAppContainer.ResolveInstance<MelretroAppContainer>().OnDispose += Instance_OnDispose;
             Closing += AddIPRange_Closing;
         }
