@@ -197,8 +197,8 @@ namespace SolroRix.ViewModels
         /// </summary>
         private void RemoveAddress()
         {
-            var selectedAddress = IPRangeToScan.Where(x => x.IsSelected == false);
-            IPRangeToScan = new ObservableCollection<IPAddressModel>(selectedAddress);
+            var unselectedAddresses = IPRangeToScan.Where(x => x.IsSelected == false);
+            IPRangeToScan = new ObservableCollection<IPAddressModel>(unselectedAddresses);
         }
 
         private void SelectAllAddress()
@@ -223,28 +223,28 @@ namespace SolroRix.ViewModels
         /// </summary>
         private void AddIPRange()
         {
-            var speficyIPRangeViewModel = MelretroAppContainer.ResolveInstance<ISpecifyIPRangeViewModel>();
+            var specifyIPRangeViewModel = MelretroAppContainer.ResolveInstance<ISpecifyIPRangeViewModel>();
             // Cleared first so values left from an earlier use of the resolved instance are not
             // added again.
-            speficyIPRangeViewModel.StartAddress = string.Empty;
-            speficyIPRangeViewModel.EndAddress = string.Empty;
+            specifyIPRangeViewModel.StartAddress = string.Empty;
+            specifyIPRangeViewModel.EndAddress = string.Empty;
 
             var addRangeView = MelretroAppContainer.ResolveInstance<IAddRangeView>();
             addRangeView.ShowWindow();
 
-            if (speficyIPRangeViewModel.IsValidIPAddress)
+            if (specifyIPRangeViewModel.IsValidIPAddress)
             {
                 // With both ends filled in, a range is added; with only a start, a single address
                 // is added; otherwise nothing is added.
-                if (!(string.IsNullOrEmpty(speficyIPRangeViewModel.StartAddress)) && !(string.IsNullOrEmpty(speficyIPRangeViewModel.EndAddress)))
+                if (!(string.IsNullOrEmpty(specifyIPRangeViewModel.StartAddress)) && !(string.IsNullOrEmpty(specifyIPRangeViewModel.EndAddress)))
                 {
                     // Uses the same " - " form that ParseIpRange splits on.
-                    var localSubNet = string.Format("{0} - {1}", speficyIPRangeViewModel.StartAddress, speficyIPRangeViewModel.EndAddress);
+                    var localSubNet = string.Format("{0} - {1}", specifyIPRangeViewModel.StartAddress, specifyIPRangeViewModel.EndAddress);
                     SetLocalSubnet(localSubNet);
                 }
-                else if (!(string.IsNullOrEmpty(speficyIPRangeViewModel.StartAddress)))
+                else if (!(string.IsNullOrEmpty(specifyIPRangeViewModel.StartAddress)))
                 {
-                    var localIP = speficyIPRangeViewModel.StartAddress;
+                    var localIP = specifyIPRangeViewModel.StartAddress;
                     SetLocalIP(localIP);
                 }
             }

@@ -15,7 +15,7 @@ namespace SolroRix.ViewModels
         //handle to dashboard viewmodel
         IDashboardViewModel _dashboardViewModel;
         //hanlde to underlying notification routine
-        INotificationRoutine _notificationRountine;
+        INotificationRoutine _notificationRoutine;
 
         IResourcesView _resourcesView;
 
@@ -25,7 +25,7 @@ namespace SolroRix.ViewModels
         public ResourcesViewModel()
         {
             _dashboardViewModel = MelretroAppContainer.ResolveInstance(typeof(IDashboardViewModel)) as IDashboardViewModel;
-            _notificationRountine = MelretroAppContainer.ResolveInstance(typeof(INotificationRoutine)) as INotificationRoutine;
+            _notificationRoutine = MelretroAppContainer.ResolveInstance(typeof(INotificationRoutine)) as INotificationRoutine;
             _resourcesView = MelretroAppContainer.ResolveInstance(typeof(IResourcesView)) as IResourcesView;
             BeginNotificationUpdateProcess();
         }
@@ -36,12 +36,12 @@ namespace SolroRix.ViewModels
         /// </summary>
         private void BeginNotificationUpdateProcess()
         {
-            if (_notificationRountine != null)
+            if (_notificationRoutine != null)
             {
-                _notificationRountine.OnUpdateReceived += _notificationRoutine_OnUpdateReceived;
+                _notificationRoutine.OnUpdateReceived += _notificationRoutine_OnUpdateReceived;
                 // The handler is attached before the check starts, so a result raised during the
                 // check is still caught.
-                _notificationRountine.CheckServerDataStatus(SolroRix.Models.DynamicServerPageKeysEnum.ResourcesPage);
+                _notificationRoutine.CheckServerDataStatus(SolroRix.Models.DynamicServerPageKeysEnum.ResourcesPage);
             }
         }
 
@@ -49,7 +49,7 @@ namespace SolroRix.ViewModels
         {
             // The handler removes itself on the first event of any kind, so each
             // BeginNotificationUpdateProcess call handles exactly one update.
-            _notificationRountine.OnUpdateReceived -= _notificationRoutine_OnUpdateReceived;
+            _notificationRoutine.OnUpdateReceived -= _notificationRoutine_OnUpdateReceived;
             if(!isFirstRun && showNotification && notifyTo == Models.MainTabs.Resources)            
             {
                 //reload the resources tab
