@@ -12,9 +12,9 @@ namespace SolroRix.Models
     /// </summary>
     public class ConnectToServerModel : IConnectToServerModel
     {
-        public event ConnectEventHandler OnConneting;
+        public event ConnectEventHandler OnConnecting;
 
-        public event ConnectionCompleteEventHandler OnConnetionComplete;
+        public event ConnectionCompleteEventHandler OnConnectionComplete;
 
         /// <summary>
         /// Windows authentication logs in as the current Windows account.
@@ -30,7 +30,7 @@ namespace SolroRix.Models
         /// </summary>
         public bool Connect(string userName, string password, string hostName, AuthenticationType authType)
         {
-            OnConneting?.Invoke();
+            OnConnecting?.Invoke();
             var hostInformation = MelretroAppContainer.ResolveInstance<HostInformation>();
             hostInformation.Status = ConnectionStatus.Connecting;
             try
@@ -62,7 +62,7 @@ namespace SolroRix.Models
             }
             finally
             {
-                OnConnetionComplete?.Invoke(hostInformation);
+                OnConnectionComplete?.Invoke(hostInformation);
             }
         }
     }

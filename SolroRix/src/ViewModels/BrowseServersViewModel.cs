@@ -167,7 +167,7 @@ namespace SolroRix.ViewModels
                     (_okCommand = new RelayCommand(x =>
                     {
                         (MelretroAppContainer.ResolveInstance(typeof(IBrowseServers)) as IBrowseServers)
-                            .HideDailog();
+                            .HideDialog();
                     }, x => SelectedMachineName != null));
             }
         }
@@ -185,7 +185,7 @@ namespace SolroRix.ViewModels
                     // dialog closes see null for a cancelled browse.
                     this.SelectedMachineName = null;
                     (MelretroAppContainer.ResolveInstance(typeof(IBrowseServers)) as IBrowseServers)
-                            .HideDailog();
+                            .HideDialog();
                 }));
             }
         }

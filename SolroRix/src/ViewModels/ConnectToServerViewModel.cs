@@ -78,7 +78,7 @@ namespace SolroRix.ViewModels
         /// <summary>
         /// Host information.
         /// </summary>
-        private HostInformation _hostInformaton;
+        private HostInformation _hostInformation;
 
         /// <summary>
         /// Load host asynchronous call.
@@ -130,12 +130,12 @@ namespace SolroRix.ViewModels
         {
             get
             {
-                if (this._hostInformaton == null)
+                if (this._hostInformation == null)
                 {
-                    this._hostInformaton = MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation;
+                    this._hostInformation = MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation;
                 }
 
-                return this._hostInformaton;
+                return this._hostInformation;
             }
         }
         #endregion

@@ -65,8 +65,8 @@ namespace SolroRix.ViewModels
             _dashboardModel.RegisterCollection(DashboardModel_CollectionChanged);
 
             var connectToServerModel = MelretroAppContainer.ResolveInstance<IConnectToServerModel>();
-            connectToServerModel.OnConneting += () => ShowConnectionProgress = true;
-            connectToServerModel.OnConnetionComplete += x => ShowConnectionProgress = false;
+            connectToServerModel.OnConnecting += () => ShowConnectionProgress = true;
+            connectToServerModel.OnConnectionComplete += x => ShowConnectionProgress = false;
 
             DiscoverServerScanButtonText = "Discover SQL Servers";
             DiscoverServerScanTooltipText = "Scan the network for SQL Server instances";

@@ -132,7 +132,7 @@ namespace SolroRix.ViewModels
             {
                 return _manuallyUpdateCommand ?? (_manuallyUpdateCommand = new RelayCommand(x =>
                 {
-                    LaunchManulUpdatePage();
+                    LaunchManualUpdatePage();
                 }));
             }
         }
@@ -143,7 +143,7 @@ namespace SolroRix.ViewModels
             {
                 return _exitCommand ?? (_exitCommand = new RelayCommand(x =>
                 {
-                    ExitWidnow();
+                    ExitWindow();
                 }));
             }
         }
@@ -156,7 +156,7 @@ namespace SolroRix.ViewModels
             return (BuildVersionSelected != null && !string.IsNullOrEmpty(BuildVersionSelected.Url) && !string.IsNullOrWhiteSpace(BuildVersionSelected.Url));
         }
 
-        private void ExitWidnow()
+        private void ExitWindow()
         {
             MelretroAppContainer.ResolveInstance<IManagedBuildListView>().HideWindow();
         }
@@ -200,7 +200,7 @@ namespace SolroRix.ViewModels
         /// <summary>
         /// shows the manual update steps window
         /// </summary>
-        private void LaunchManulUpdatePage()
+        private void LaunchManualUpdatePage()
         {
             MelretroAppContainer.ResolveInstance<IManualUpdateView>().ShowWindow();            
         }

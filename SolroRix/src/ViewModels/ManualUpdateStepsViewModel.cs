@@ -13,7 +13,7 @@ namespace SolroRix.ViewModels
     public class ManualUpdateStepsViewModel : ViewModelBase,IManualUpdateStepsViewModel
     {
         ICommand _exitCommand;
-        ICommand _launchnavigatelink;
+        ICommand _navigateLinkCommand;
         /// <summary>
         /// command to close the window
         /// </summary>
@@ -32,9 +32,9 @@ namespace SolroRix.ViewModels
         {
             get
             {
-                return _launchnavigatelink ?? (_launchnavigatelink = new RelayCommand(x =>
+                return _navigateLinkCommand ?? (_navigateLinkCommand = new RelayCommand(x =>
                 {
-                    LanchNavigationLink();
+                    LaunchNavigationLink();
                 }));
             }
         }
@@ -44,7 +44,7 @@ namespace SolroRix.ViewModels
             MelretroAppContainer.ResolveInstance<IManualUpdateView>().HideWindow();
         }
 
-        private void LanchNavigationLink()
+        private void LaunchNavigationLink()
         {           
             // Process.Start with a URL lets the shell pick the registered browser.
             Process.Start("http://www.updates.example/sqlvs/SQLServerVersions.xml");

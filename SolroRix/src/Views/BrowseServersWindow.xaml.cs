@@ -91,7 +91,7 @@ namespace SolroRix.Views
             });
         }
 
-        public void HideDailog()
+        public void HideDialog()
         {
             Dispatcher.Invoke(() => Hide());
         }
@@ -116,7 +116,7 @@ namespace SolroRix.Views
                             messageBox.ShowWindow(ErrorMessage, MelretroMessageBoxIcon.Warning);
                         }
                     }
-                    HideDailog();
+                    HideDialog();
                 }
             }));
         }

@@ -16,14 +16,14 @@ namespace SolroRix.Interfaces.Models
     {
         #region Events
         /// <summary>
-        /// Raised as a connection attempt starts, before OnConnetionComplete.
+        /// Raised as a connection attempt starts, before OnConnectionComplete.
         /// </summary>
-        event ConnectEventHandler OnConneting;
+        event ConnectEventHandler OnConnecting;
         
         /// <summary>
         /// Occurs on connection complete.
         /// </summary>
-        event ConnectionCompleteEventHandler OnConnetionComplete;
+        event ConnectionCompleteEventHandler OnConnectionComplete;
         #endregion
 
         #region Method Definition

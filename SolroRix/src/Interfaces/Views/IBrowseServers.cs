@@ -16,7 +16,7 @@ namespace SolroRix.Interfaces.Views
         /// <summary>
         /// Hides the dialog without closing it.
         /// </summary>
-        void HideDailog();
+        void HideDialog();
 
         /// <summary>
         /// Tells the dialog that browsing is finished.
