@@ -342,8 +342,7 @@ namespace SolroRix.ViewModels
         }
 
         /// <summary>
-        /// Copies the rows in the grid's order. The columns are listed in the order the class
-        /// declares them, which is the order of the headers that Utility writes.
+        /// Copies the rows in the grid's order, with the given columns in the given order.
         /// </summary>
         private static void CopyToClipboard<T>(IEnumerable<T> rows, string[] columns) where T : class
         {
