@@ -214,18 +214,18 @@ namespace SolroRix.Helper
 
         public static IPAddress GetIP4Address(string host)
         {
-            IPAddress IP4Address = null;
+            IPAddress ip4Address = null;
             if (string.IsNullOrEmpty(host))
                 host = Dns.GetHostName();
-            foreach (IPAddress IPA in Dns.GetHostAddresses(host))
+            foreach (IPAddress address in Dns.GetHostAddresses(host))
             {
-                if (IPA.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily == AddressFamily.InterNetwork)
                 {
-                    IP4Address = IPA;
+                    ip4Address = address;
                     break;
                 }
             }
-            return IP4Address;
+            return ip4Address;
         }
 
         internal static void WriteDebug(string message)
@@ -478,7 +478,7 @@ namespace SolroRix.Helper
         }
         #endregion
 
-        #region Clibboard handling
+        #region Clipboard handling
 
         /// <summary>
         /// Copies the list to the clipboard as tab separated text, with a header row.
@@ -515,16 +515,16 @@ namespace SolroRix.Helper
 
             foreach (var item in list)
             {
-                bool isFirst = false;
+                bool isAfterFirst = false;
                 foreach (string validPropertyName in requiredPropertiesOrder)
                 {
-                    if (isFirst)
+                    if (isAfterFirst)
                     {
                         copyToClipBoardBuilder.Append("\t");
                     }
                     else
                     {
-                        isFirst = !isFirst;
+                        isAfterFirst = !isAfterFirst;
                     }
 
                     object propertyValue = validProperties.First(x => x.Name == validPropertyName).GetValue(item);
