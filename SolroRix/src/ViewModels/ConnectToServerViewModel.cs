@@ -68,7 +68,7 @@ namespace SolroRix.ViewModels
         /// <summary>
         /// Connect with provided credentials or not.
         /// </summary>
-        private bool _bConnect;
+        private bool _isConnected;
 
         /// <summary>
         /// Connect to server model.
@@ -446,9 +446,9 @@ namespace SolroRix.ViewModels
         {
             SetHostInformation();
             this._log.Error(obj.Message, obj.StackTrace, obj);
-            IMelretroMessageBox mBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroMessageBox)) as IMelretroMessageBox;            
-            if (mBox != null)
-                mBox.ShowWindow(obj.Message, MelretroMessageBoxIcon.Error);
+            IMelretroMessageBox messageBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroMessageBox)) as IMelretroMessageBox;            
+            if (messageBox != null)
+                messageBox.ShowWindow(obj.Message, MelretroMessageBoxIcon.Error);
             // Assumes ConnectMachine already resolved the handler; it is not resolved here.
             this._connectToServerHandler.ShowWindow();
         }
@@ -617,17 +617,17 @@ namespace SolroRix.ViewModels
             // The window is hidden before the model connects; ConnectCompleted or OnConnectFailure
             // shows it again if the connection does not succeed.
             this._connectToServerHandler.HideWindow();
-            this._bConnect = false;
+            this._isConnected = false;
 
             // Credentials are passed only when both user and password are filled; otherwise the
             // overload without credentials is used.
             if (!string.IsNullOrEmpty(UserName) && !string.IsNullOrEmpty(Password))
             {
-                this._bConnect = this._connectToServerModel.Connect(UserName, Password, EnteredHostName, this.AuthenticationTypeSelected.Contains("SQL") ? AuthenticationType.SQLServer : AuthenticationType.Windows);
+                this._isConnected = this._connectToServerModel.Connect(UserName, Password, EnteredHostName, this.AuthenticationTypeSelected.Contains("SQL") ? AuthenticationType.SQLServer : AuthenticationType.Windows);
             }
             else
             {
-                this._bConnect = this._connectToServerModel.Connect(EnteredHostName, this.AuthenticationTypeSelected.Contains("SQL") ? AuthenticationType.SQLServer : AuthenticationType.Windows);
+                this._isConnected = this._connectToServerModel.Connect(EnteredHostName, this.AuthenticationTypeSelected.Contains("SQL") ? AuthenticationType.SQLServer : AuthenticationType.Windows);
             }
         }
 
@@ -638,7 +638,7 @@ namespace SolroRix.ViewModels
         private void ConnectCompleted(object obj)
         {
             this.SetHostInformation();
-            if (!_bConnect)
+            if (!_isConnected)
             {
                 // The result of CanExecute is discarded here.
                 _connectCommand.CanExecute(null);
