@@ -69,7 +69,7 @@ namespace SolroRix.Helper
                 try
                 {
                     var host = instance.Key.Item1;
-                    var result = ProbeResults.Create("AD", host, Utility.GetIP4AddressString(host), instance.Key.Item2);
+                    var result = ProbeResults.Create(DetectionMethod.AD.ToString(), host, Utility.GetIP4AddressString(host), instance.Key.Item2);
                     result.Port = instance.Value;
                     ProbeResults.Push(result);
                 }

@@ -45,7 +45,7 @@ namespace SolroRix.Helper
 
                 try
                 {
-                    ProbeResults.Push(ProbeResults.Create("BRO", host.ToUpper(), Utility.GetIP4AddressString(host), string.Empty));
+                    ProbeResults.Push(ProbeResults.Create(DetectionMethod.BRO.ToString(), host.ToUpper(), Utility.GetIP4AddressString(host), string.Empty));
                 }
                 catch (Exception ex)
                 {

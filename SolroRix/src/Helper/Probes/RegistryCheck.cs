@@ -58,7 +58,7 @@ namespace SolroRix.Helper
                 var computer = ProbeResults.GetComputerName(_ip);
                 foreach (var instanceName in instanceNames.GetValueNames())
                 {
-                    var result = ProbeResults.Create("REG", computer, _ip, instanceName);
+                    var result = ProbeResults.Create(DetectionMethod.REG.ToString(), computer, _ip, instanceName);
                     ReadInstance(localMachine, (string)instanceNames.GetValue(instanceName), result);
                     ProbeResults.Push(result);
                 }

@@ -49,7 +49,7 @@ namespace SolroRix.Helper
                 var instanceName = ProbeResults.GetInstanceName(service.ServiceName);
                 if (instanceName != null)
                 {
-                    ProbeResults.Push(ProbeResults.Create("SCM", computer, _ip, instanceName));
+                    ProbeResults.Push(ProbeResults.Create(DetectionMethod.SCM.ToString(), computer, _ip, instanceName));
                 }
             }
         }

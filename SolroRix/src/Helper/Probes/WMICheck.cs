@@ -66,7 +66,7 @@ namespace SolroRix.Helper
                     }
 
                     var instanceName = ProbeResults.GetInstanceName((string)service["Name"]);
-                    var result = ProbeResults.Create("WMI", ((string)service["SystemName"]).ToUpper(), _ip, instanceName);
+                    var result = ProbeResults.Create(DetectionMethod.WMI.ToString(), ((string)service["SystemName"]).ToUpper(), _ip, instanceName);
                     if (computerManagement != null)
                     {
                         ReadInstance(computerManagement, instanceName, result);
